@@ -1,0 +1,36 @@
+using Assets.Scripts.Game.AI;
+
+public class DefensiveAiBehaviour : AiStrategy {
+    public DefensiveAiBehaviour() {
+        AvgMovePerTurnUNUSED = 1;
+        avgMoveValueTurn = 1 * 1.8f;
+    }
+
+    private const float minIgnoreValue = 0.8f;
+    private const float minModifValue = 0.7f;
+    private const float chanceIncreasingPercent = 1.1f;
+    public override bool WantToMove(AiMove move, bool isSafeMove) {
+        moveInTurn++;
+        currentValueTurn -= ClampMoveValue(move.value);
+        AiLogger.Instance.AddMessage("D valueLeft " + currentValueTurn);
+        if (currentValueTurn >= 0) {
+            return true;
+        } else {
+            return false;
+        }
+    }
+
+    public override float ReCalcWinChance(float winChance) {
+        if (winChance >= minIgnoreValue) {
+            return 1.0f;
+        } else if (winChance > minModifValue) {
+            winChance *= chanceIncreasingPercent;
+            return winChance;
+        }
+        return winChance;
+    }
+
+    public override void ResetValueTurn() {
+        base.ResetValueTurn();
+    }
+}
