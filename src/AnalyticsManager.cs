@@ -7,7 +7,7 @@
  * and GameWon and GameLost share one.
  */
 using System.Collections.Generic;
-using Assets.Scripts.Game.BoardSettings;
+using static Assets.Scripts.Game.BoardSettings;
 using UnityEngine.Analytics;
 
 public class AnalyticsManager

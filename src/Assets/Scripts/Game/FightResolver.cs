@@ -44,6 +44,8 @@ namespace Assets.Scripts.Game
                 {
                     defenderBar.HighlightText();
                 }
+
+                StartCoroutine(DelayedClean());
             }
             else
             {
@@ -71,6 +73,8 @@ namespace Assets.Scripts.Game
                 {
                     defenderBar.HighlightText();
                 }
+
+                StartCoroutine(DelayedClean());
             }
             else
             {
