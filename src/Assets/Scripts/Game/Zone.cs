@@ -17,7 +17,7 @@ namespace Assets.Scripts.Game
         /// <summary>
         /// Before InitOwner, the colour index that the grid gave this zone
         /// </summary>
-        public int OwnerId { get; private set; }
+        public int OwnerId { get; internal set; }
 
         public Player Owner { get; private set; }
 

@@ -66,8 +66,10 @@ namespace Assets.Scripts.Game
             {
                 return;
             }
-            fewest.Add(most[most.Count - 1]);
+            var zone = most[most.Count - 1];
             most.RemoveAt(most.Count - 1);
+            zone.OwnerId = playersZones.IndexOf(fewest);
+            fewest.Add(zone);
             RecursiveBalanceZones(playersZones);
         }
 
