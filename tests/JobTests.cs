@@ -115,6 +115,7 @@ public class JobTests
         Assert.Equal("click on zone " + from.Id + " blocked", h.Do("click", from.Id.ToString()));
 
         Assert.True(attack >= fromDice && defence >= toDice);
+        Assert.Equal("", h.Object("AttackerBarSum").GetComponent<Text>().text);
         Assert.Equal(1, from.PointsValue);
         if (attack > defence)
             Assert.Equal((human, fromDice - 1), (to.Owner, to.PointsValue));
@@ -134,8 +135,8 @@ public class JobTests
         int index = board.playerIndex;
         var info = board.player[index].playerInfo;
         info.UpdateZoneChainCount();
-        int before = info.TotalDices, bonus = info.ZoneChainCount + 30, room = info.zones.Sum(z => 8 - z.PointsValue);
-        info.UnusedPoints = 30;
+        int before = info.TotalDices, bonus = info.ZoneChainCount + 100, room = info.zones.Sum(z => 8 - z.PointsValue);
+        info.UnusedPoints = 100;
 
         Engine.Find<GameScreen>().OnPlayerEndTurnClick();
         Engine.Step();
