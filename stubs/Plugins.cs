@@ -2,7 +2,6 @@
 // calling the listeners back), 2D Toolkit's tk2dSprite (a blank sprite with a scale) and
 // FMNativeUtils' share sheet and mail (printed).
 using System;
-using System.Collections.Generic;
 using AppodealAds.Unity.Common;
 using UnityEngine;
 
