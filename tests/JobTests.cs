@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Assets.Scripts.Game;
 using Assets.Scripts.Utils;
@@ -78,7 +77,7 @@ public class JobTests
         foreach (var p in board.player)
             Assert.Equal(System.Math.Max(p.ZoneCount, board.zoneList.Count / 4 * 3), p.playerInfo.TotalDices);
         Assert.Equal(0, board.playerIndex);
-        Assert.True(Engine.Find<Button>() != null && h.Object("EndTurn").GetComponent<Button>().interactable);
+        Assert.True(h.Object("EndTurn").GetComponent<Button>().interactable);
     }
 
     [Fact]
