@@ -38,25 +38,13 @@ public class MenuScreen : MonoBehaviour
 
     public void OnMapSizeChanged()
     {
-        for (int i = 0; i < sizeToggles.Length; i++)
-        {
-            if (sizeToggles[i].isOn)
-            {
-                fieldSize = (BoardSettings.FieldSize)i;
-            }
-        }
+        fieldSize = (BoardSettings.FieldSize)SelectedIndex(sizeToggles, (int)fieldSize);
         playerCountController.SetMapSize(fieldSize);
     }
 
     public void OnPlayerCountChanged()
     {
-        for (int i = 0; i < countToggles.Length; i++)
-        {
-            if (countToggles[i].isOn)
-            {
-                playerCount = i + MinPlayerCount;
-            }
-        }
+        playerCount = SelectedIndex(countToggles, playerCount - MinPlayerCount) + MinPlayerCount;
         playerCountController.SetPlayerCount(playerCount);
         playerPositionController.SetCurrentPlayerCount(playerCount);
         OnHumanColorsChanged();
@@ -64,13 +52,22 @@ public class MenuScreen : MonoBehaviour
 
     public void OnDifficultyChanged()
     {
-        for (int i = 0; i < difficultyToggles.Length; i++)
+        difficulty = (BoardSettings.AiDifficulty)SelectedIndex(difficultyToggles, (int)difficulty);
+    }
+
+    /// <summary>
+    /// The index of the toggle that is on, or current when none is
+    /// </summary>
+    private static int SelectedIndex(Toggle[] toggles, int current)
+    {
+        for (int i = 0; i < toggles.Length; i++)
         {
-            if (difficultyToggles[i].isOn)
+            if (toggles[i].isOn)
             {
-                difficulty = (BoardSettings.AiDifficulty)i;
+                current = i;
             }
         }
+        return current;
     }
 
     /// <summary>
