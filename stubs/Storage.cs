@@ -30,8 +30,10 @@ namespace UnityEngine
         private static void Set(string key, string value)
         {
             Values[key] = value;
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+            Save();
         }
+
+        private static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(values)); }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue; }
@@ -41,7 +43,7 @@ namespace UnityEngine
 
         public static void DeleteKey(string key)
         {
-            if (Values.Remove(key)) File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+            if (Values.Remove(key)) Save();
         }
     }
 
