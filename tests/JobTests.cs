@@ -169,6 +169,21 @@ public class JobTests
     }
 
     [Fact]
+    public void MediumAiAttacksOnFromTheZoneItTook()
+    {
+        using var h = new Host();
+        BoardSettings.boardConfig = new BoardConfig(2, new List<int> { 0 }, AiDifficulty.Medium, FieldSize.Small, 1);
+        Engine.Load("game");
+        Engine.Run(1);
+        var x = h.Board.zoneList.First(z => z.neigbours.Any(y => y.neigbours.Any(n => n != z && !z.IsNeigbour(n))));
+        var taken = x.neigbours.First(y => y.neigbours.Any(n => n != x && !x.IsNeigbour(n)));
+        h.Deal((z, i) => z == x ? (h.Ai, 7) : (h.Human, z == taken || taken.IsNeigbour(z) && !x.IsNeigbour(z) ? 1 : 8));
+
+        Engine.RunUntilIdle();
+        Assert.True(h.Ai.ZoneCount > 2);
+    }
+
+    [Fact]
     public void AiGivesUpAfterThreeWeakTurns()
     {
         using var h = new Host();

@@ -109,7 +109,7 @@ namespace Assets.Scripts.Game.AI{
 
         public override bool HaveMoves {
             get {
-                return moves.Count > 0;
+                return moves.Count > 0 || lastMove != null;
             }
         }
     }
