@@ -45,7 +45,6 @@ public class SceneLoader : MonoBehaviour
     public void LoadScene(AppScene scene)
     {
         IsAnimating = true;
-        loadingAnimation.FadeIn();
 
         loadingAnimation.FadiInFinished += () =>
         {
@@ -53,6 +52,7 @@ public class SceneLoader : MonoBehaviour
             lastScene = currentScene;
             currentScene = scene;
         };
+        loadingAnimation.FadeIn();
     }
 
     public void LoadSceneImmedietly(AppScene scene)

@@ -411,6 +411,12 @@ public class JobTests
         Assert.True(loader.IsAnimating);
         Engine.RunUntilIdle();
         Assert.Equal((false, 0f), (loader.IsAnimating, loader.GetComponent<CanvasGroup>().alpha));
+
+        var instant = Engine.Prefab(() => new GameObject("StartLoader", typeof(SceneLoadAnimation), typeof(SceneLoader)));
+        Scenes.Set(instant.GetComponent<SceneLoader>(), "loadingAnimation", instant.GetComponent<SceneLoadAnimation>());
+        Object.Instantiate(instant).GetComponent<SceneLoader>().LoadScene(SceneLoader.menu);
+        Engine.Step();
+        Assert.Equal("menu", Engine.CurrentScene);
     }
 
     [Fact]
