@@ -251,6 +251,8 @@ public class BalancedController : StrategyController
     {
         AiLogger.Instance.AddMessage("turn: " + ownerId);
 
+        currentPower = AiHelper.PlayerPower(myInfo);
+
         if (newStrategyTurns > 0)
         {
             newStrategyTurns--;

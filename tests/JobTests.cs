@@ -184,6 +184,21 @@ public class JobTests
     }
 
     [Fact]
+    public void BalancedAiInTheLeadTurnsDefensive()
+    {
+        using var h = new Host();
+        BoardSettings.boardConfig = new BoardConfig(3, new List<int> { 0 }, AiDifficulty.Hard, FieldSize.Small, 2);
+        foreach (var s in BoardSettings.boardConfig.playerSettings) s.type = AiType.Balanced;
+        Engine.Load("game");
+        Engine.Run(1);
+        var players = h.Board.player;
+        h.Deal((z, i) => i < 4 ? (players[1 + i / 2], 1) : (players[0], 4));
+
+        Engine.Run(1.6f);
+        Assert.Contains("dominating", h.Object("DebugText").GetComponent<Text>().text);
+    }
+
+    [Fact]
     public void AiGivesUpAfterThreeWeakTurns()
     {
         using var h = new Host();
