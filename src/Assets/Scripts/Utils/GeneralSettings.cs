@@ -58,7 +58,7 @@ namespace Assets.Scripts.Utils
             }
             set
             {
-                if (value != (aiGiveUpEnabled == 1))
+                if (value != AiGiveUpEnabled)
                 {
                     aiGiveUpEnabled = value == true ? 1 : 0;
                     AiGiveUp = value;
