@@ -126,6 +126,7 @@ public abstract class StrategyController
             }
             powerReductionStreak--;
         }
+        previousPower = currentPower;
 
         movesPerTurn = 0;
         strategy.ResetValueTurn();
