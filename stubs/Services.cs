@@ -119,7 +119,8 @@ namespace UnityEngine.Purchasing
     {
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            listener.OnInitialized(new Store(listener, builder.products), new Store(listener, builder.products));
+            var store = new Store(listener, builder.products);
+            listener.OnInitialized(store, store);
         }
 
         private class Store : IStoreController, IExtensionProvider
