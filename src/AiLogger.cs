@@ -75,14 +75,14 @@ public class AiLogger : MonoBehaviour {
                 }
             }
         }
-        float tt = 0;
+        float valueSum = 0;
         for (int i = 0; i < list.Count; i++) {
-            tt += list[i].value;
+            valueSum += list[i].value;
         }
-        moveValueTotal += tt;
+        moveValueTotal += valueSum;
         moveCount += list.Count;
         avgMoveValue = moveValueTotal / moveCount;
-        AddMessage("avg: " + tt / list.Count + " tavg: " + avgMoveValue);
+        AddMessage("avg: " + valueSum / list.Count + " tavg: " + avgMoveValue);
     }
 
     public void SetStrategy(int playerId, int strategyIndex) { // set ai strategy

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class SceneLoadAnimation : MonoBehaviour
 {
-    public Action FadiInFinished;
+    public Action FadeInFinished;
     public Action FadeOutFinished;
 
     public virtual void FadeIn()
@@ -18,9 +18,9 @@ public class SceneLoadAnimation : MonoBehaviour
 
     protected void OnFadeInFinished()
     {
-        if (FadiInFinished != null)
+        if (FadeInFinished != null)
         {
-            FadiInFinished();
+            FadeInFinished();
         }
     }
 

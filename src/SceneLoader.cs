@@ -46,7 +46,7 @@ public class SceneLoader : MonoBehaviour
     {
         IsAnimating = true;
 
-        loadingAnimation.FadiInFinished += () =>
+        loadingAnimation.FadeInFinished += () =>
         {
             SceneManager.LoadScene(scene.sceneName);
             lastScene = currentScene;

@@ -150,9 +150,9 @@ public abstract class StrategyController
             return true;
         }
 
-        var sdf = strategy.WantToMove(move, false);
+        var wantToMove = strategy.WantToMove(move, false);
 
-        if (sdf)
+        if (wantToMove)
         {
             movesPerTurn++;
         }
@@ -164,7 +164,7 @@ public abstract class StrategyController
             }
         }
 
-        return sdf;
+        return wantToMove;
     }
 
     public void DebugLogMoveCount()

@@ -48,11 +48,11 @@ namespace Assets.Scripts.Game
 
             if (aiType.HaveMoves)
             {
-                AI.AiMove st = aiType.GetMove();
+                AI.AiMove move = aiType.GetMove();
 
-                if(st != null)
+                if(move != null)
                 {
-                    SimulateClicks(st.from, st.to);
+                    SimulateClicks(move.from, move.to);
                 }
                 else
                 {
@@ -69,10 +69,10 @@ namespace Assets.Scripts.Game
         private void SimulateClicks(Zone selected, Zone target)
         {
             gameboard.OnZoneClick(selected);
-            StartCoroutine (DelayeClickdSimulation (target));
+            StartCoroutine (DelayedClickSimulation (target));
         }
 
-        IEnumerator DelayeClickdSimulation(Zone zone)
+        IEnumerator DelayedClickSimulation(Zone zone)
         {
             yield return new WaitForSeconds (timing.HighlightTime);
 

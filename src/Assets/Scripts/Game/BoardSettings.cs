@@ -125,20 +125,20 @@ namespace Assets.Scripts.Game
 
                 if (playerPosition >= 0)
                 {
-                    int cpc = -1;
+                    int humanIndex = -1;
                     for(int i = 0; i < playerSettings.Count; i++)
                     {
                         if(playerSettings[i].owner == PlayerType.Human)
                         {
-                            cpc = i;
+                            humanIndex = i;
                             break;
                         }
                     }
 
-                    if(cpc >= 0)
+                    if(humanIndex >= 0)
                     {
-                        PlayerSetting s = playerSettings[cpc];
-                        playerSettings.RemoveAt(cpc);
+                        PlayerSetting s = playerSettings[humanIndex];
+                        playerSettings.RemoveAt(humanIndex);
 
                         playerSettings.Insert(playerPosition, s);
                     }

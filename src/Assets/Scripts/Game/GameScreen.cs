@@ -65,7 +65,7 @@ namespace Assets.Scripts.Game
                 OnRestartClick();
             });
 
-            StartCoroutine(testEnumerator());
+            StartCoroutine(StartGameEnumerator());
             Application.targetFrameRate = 30;
         }
         void OnPlayerWinMatch(int playerId)
@@ -91,7 +91,7 @@ namespace Assets.Scripts.Game
             AudioManager.Instance.Gameover();
             popupManager.OpenExpelled();
         }
-        IEnumerator testEnumerator()
+        IEnumerator StartGameEnumerator()
         {
             yield return new WaitForSeconds(.3f);
             if (BoardSettings.LoadSave)

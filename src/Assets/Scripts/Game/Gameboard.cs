@@ -377,14 +377,14 @@ namespace Assets.Scripts.Game
 
         private void CreatePlayers(List<List<Zone>> playersZones)
         {
-            int zonePointsAorund = (zoneList.Count/BoardSettings.boardConfig.PlayerCount)*3;
+            int zonePointsAround = (zoneList.Count/BoardSettings.boardConfig.PlayerCount)*3;
             for (int i = 0; i < BoardSettings.boardConfig.PlayerCount; i++)
             {
                 for (int j = 0; j < playersZones.Count; j++)
                 {
                     if (playersZones[j][0].OwnerId == BoardSettings.boardConfig.playerSettings[i].PlayerId)
                     {
-                        player[i].Init(BoardSettings.boardConfig.playerSettings[i], playersZones[j], zonePointsAorund);
+                        player[i].Init(BoardSettings.boardConfig.playerSettings[i], playersZones[j], zonePointsAround);
                         playersInfo.Add(player[i].GetPlayerInfoForAi());
                         break;
                     }
