@@ -88,7 +88,7 @@ namespace Assets.Scripts.Game
             
         }
 
-        public override void Init (Assets.Scripts.Game.BoardSettings.PlayerSetting config, System.Collections.Generic.List<Zone> zones, int points)
+        public override void Init (BoardSettings.PlayerSetting config, List<Zone> zones, int points)
         {
             base.Init (config, zones, points);
 

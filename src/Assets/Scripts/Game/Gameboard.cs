@@ -86,15 +86,15 @@ namespace Assets.Scripts.Game
                 if (success)
                 {
                     AudioManager.Instance.FightWin();
-                    to.ChangeOwner(@from.Owner, @from.PointsValue - 1);
-                    @from.SetPoints(1);
+                    to.ChangeOwner(from.Owner, from.PointsValue - 1);
+                    from.SetPoints(1);
                 }
                 else
                 {
-                    @from.SetPoints(1);
+                    from.SetPoints(1);
                     AudioManager.Instance.FightLost();
                 }
-                @from.Extinguish(player[playerIndex].timing.HighlightTime);
+                from.Extinguish(player[playerIndex].timing.HighlightTime);
                 to.Extinguish(player[playerIndex].timing.HighlightTime);
 
                 StartCoroutine(MoveCompleteEnumerator(success));

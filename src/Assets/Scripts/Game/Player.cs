@@ -180,7 +180,7 @@ namespace Assets.Scripts.Game
             endTurnUiBonus.InitContent(playerInfo.UnusedPoints, ColorTheme.Instance.Theme.playerColors[Id]);
             var emptyZones = playerInfo.GetZonesForPoints();
             var doubleDice = false;
-            if (timing.BonusDicesTime + 0.1f < 0.033333335f * Mathf.Min(emptyZones.Count, playerInfo.UnusedPoints))
+            if (timing.BonusDicesTime + 0.1f < 1f / 30 * Mathf.Min(emptyZones.Count, playerInfo.UnusedPoints))
             {
                 doubleDice = true;
             }

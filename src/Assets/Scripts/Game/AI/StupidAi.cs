@@ -123,12 +123,12 @@ namespace Assets.Scripts.Game.AI
 
         private bool IsValid(AiMove aiMove)
         {
-            if (aiMove.@from.Owner == aiMove.to.Owner)
+            if (aiMove.from.Owner == aiMove.to.Owner)
             {
                 return false;
             }
 
-            if (aiMove.@from.PointsValue < 2)
+            if (aiMove.from.PointsValue < 2)
             {
                 return false;
             }
