@@ -24,7 +24,7 @@ public class AppodealNetwork : IBannerAdListener, IInterstitialAdListener, INonS
     /// HasInterstitial and ShowInterstitial both use this mask, so they always look at the same
     /// ads. Only EnableNonSkipVideo changes it.
     /// </summary>
-    private int interstitialMask = 1;
+    private int interstitialMask = Appodeal.INTERSTITIAL;
 
     public void Initialize()
     {
@@ -40,19 +40,19 @@ public class AppodealNetwork : IBannerAdListener, IInterstitialAdListener, INonS
         Appodeal.setSmartBanners(false);
         Appodeal.setBannerAnimation(false);
         Appodeal.setBannerBackground(false);
-        // Auto-caching is turned off for mask 128. That is why RequestRewardedVideo and
-        // onRewardedVideoFinished cache it by hand.
-        Appodeal.setAutoCache(128, false);
+        // Auto-caching is turned off for rewarded videos. That is why RequestRewardedVideo and
+        // onRewardedVideoFinished cache them by hand.
+        Appodeal.setAutoCache(Appodeal.REWARDED_VIDEO, false);
 
         // The mask passed to initialize depends on whether banners are disabled. ShowBanner and
         // HideBanner check the same flag, so they do nothing while it is set.
         if (BuildConfig.BANNER_DISABLED)
         {
-            Appodeal.initialize(appKey, 129);
+            Appodeal.initialize(appKey, Appodeal.INTERSTITIAL | Appodeal.REWARDED_VIDEO);
         }
         else
         {
-            Appodeal.initialize(appKey, 133);
+            Appodeal.initialize(appKey, Appodeal.INTERSTITIAL | Appodeal.BANNER | Appodeal.REWARDED_VIDEO);
         }
 
         // Callbacks are registered after initialize. Nothing here registers the non-skippable
@@ -72,14 +72,14 @@ public class AppodealNetwork : IBannerAdListener, IInterstitialAdListener, INonS
     {
         // Auto-caching is off for this mask, so whether a rewarded video has loaded depends on the
         // explicit cache calls.
-        return Appodeal.isLoaded(128);
+        return Appodeal.isLoaded(Appodeal.REWARDED_VIDEO);
     }
 
     public void HideBanner()
     {
         if (!BuildConfig.BANNER_DISABLED)
         {
-            Appodeal.hide(4);
+            Appodeal.hide(Appodeal.BANNER);
         }
     }
 
@@ -87,7 +87,7 @@ public class AppodealNetwork : IBannerAdListener, IInterstitialAdListener, INonS
     {
         if (!BuildConfig.BANNER_DISABLED)
         {
-            Appodeal.show(4);
+            Appodeal.show(Appodeal.BANNER);
         }
     }
 
@@ -101,7 +101,7 @@ public class AppodealNetwork : IBannerAdListener, IInterstitialAdListener, INonS
 
     public void RequestRewardedVideo()
     {
-        Appodeal.cache(128);
+        Appodeal.cache(Appodeal.REWARDED_VIDEO);
     }
 
     public void ShowInterstitial()
@@ -111,7 +111,7 @@ public class AppodealNetwork : IBannerAdListener, IInterstitialAdListener, INonS
 
     public void ShowRewardedVideo()
     {
-        Appodeal.show(128);
+        Appodeal.show(Appodeal.REWARDED_VIDEO);
     }
 
     public void Utilize()
@@ -281,9 +281,9 @@ public class AppodealNetwork : IBannerAdListener, IInterstitialAdListener, INonS
 
     public void EnableNonSkipVideo()
     {
-        // From now on the interstitial calls use mask 129 instead of 1, and nothing in this class
+        // From now on the interstitial calls also take rewarded videos, and nothing in this class
         // sets it back.
-        interstitialMask = 129;
+        interstitialMask = Appodeal.INTERSTITIAL | Appodeal.REWARDED_VIDEO;
     }
 
     #endregion

@@ -42,7 +42,7 @@ namespace Assets.Scripts.Game
             {
 				playerSettings = new List<PlayerSetting>();
                 fieldSize = FieldSize.Medium;
-                playerPosition = -1;
+                playerPosition = DefaultPosition;
 
                 humanColors = new List<int>{ 0 };
 
@@ -71,15 +71,15 @@ namespace Assets.Scripts.Game
                 });
             }
 
-            public BoardConfig(int playerCount, List<int> humanColors, AiDifficulty difficulty, FieldSize size, int position = -1)
+            public BoardConfig(int playerCount, List<int> humanColors, AiDifficulty difficulty, FieldSize size, int position = DefaultPosition)
             {
 				playerSettings = new List<PlayerSetting>();
                 fieldSize = FieldSize.Medium;
-                playerPosition = -1;
+                playerPosition = DefaultPosition;
 
                 this.humanColors = new List<int>(humanColors);
                 fieldSize = size;
-                playerPosition = (position >= 0) ? Mathf.Clamp(position, 0, playerCount - 1) : -1;
+                playerPosition = (position >= 0) ? Mathf.Clamp(position, 0, playerCount - 1) : DefaultPosition;
 
 				for (int i = 0; i < humanColors.Count; i++)
 				{

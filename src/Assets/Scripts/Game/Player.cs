@@ -211,7 +211,7 @@ namespace Assets.Scripts.Game
                 }
             }
 
-            playerInfo.UnusedPoints = Mathf.Clamp(playerInfo.UnusedPoints, 0, 20);
+            playerInfo.UnusedPoints = Mathf.Clamp(playerInfo.UnusedPoints, 0, BoardSettings.MaxReservedDices);
             yield return new WaitForSeconds(0.1f);
             endTurnUiBonus.ClearData();
             UpdateScore();
