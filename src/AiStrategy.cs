@@ -80,7 +80,6 @@ public abstract class AiStrategy {
 
     protected float ClampMoveValue(float value) {
         float minValue = 0.5f;
-        float res = Mathf.Max(1.0f - value, minValue);
-        return res;
+        return Mathf.Max(1.0f - value, minValue);
     }
 }

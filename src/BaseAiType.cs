@@ -89,8 +89,7 @@ public abstract class BaseAiType {
             giveUpCount = 0;
         }
         Logger.vGb("########GIVEUP STATE: " + powerRatio + " count: " + giveUpCount);
-        bool give =  giveUpCount >= GIVE_UP_LIMIT;
-        return give;
+        return giveUpCount >= GIVE_UP_LIMIT;
     }
     protected abstract void CalculateMoves();
     public abstract AiMove GetMove();

@@ -502,8 +502,6 @@ namespace Assets.Scripts.Game
         }
         public float GetPlayerSuccess()
         {
-            float success = 1;
-            var playerPowers = new float[playersInfo.Count];
             int humanId = -1;
             for (int i = 0; i < player.Length; i++)
             {
@@ -530,10 +528,8 @@ namespace Assets.Scripts.Game
                 {
                     maxPower = power;
                 }
-                playerPowers[i] = power;
             }
-            success = 1 - (maxPower - humanPower) /maxPower;
-            return success;
+            return 1 - (maxPower - humanPower) /maxPower;
         }
     }
 }

@@ -46,14 +46,12 @@ namespace Assets.Scripts.Game
 
         GridItem GetItem(int i, int j)
         {
-            var a = (i) * columns + j;
-            return grid[a];
+            return grid[i * columns + j];
         }
 
         GridItem GetItem(Index index)
         {
-            var a = (index.i) * columns + index.j;
-            return grid[a];
+            return grid[index.i * columns + index.j];
         }
 
         private List<GridItem> GetNeighbours(Index index)

@@ -26,8 +26,7 @@ namespace Assets.Scripts.Game
 
             item.transform.SetParent(parent);
             item.transform.localScale = Vector3.one;
-            var component = item.GetComponent<T>();
-            return component;
+            return item.GetComponent<T>();
         }
 
         public GameObject GetEntity(Transform parent)

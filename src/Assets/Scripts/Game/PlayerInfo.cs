@@ -49,7 +49,7 @@ namespace Assets.Scripts.Game
 
             ZoneChainCount = value;
             TotalDices = total;
-            DiceDensity = (float)total / (float)ZoneCount;
+            DiceDensity = (float)total / ZoneCount;
         }
 
         private void RecursiveIterateNeigbours(Zone zone, List<int> iteratedIds, List<int> inspectedZoneIds)

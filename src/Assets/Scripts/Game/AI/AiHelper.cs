@@ -66,8 +66,7 @@ public static class AiHelper {
     }
 
     public static float PlayerPowerOld(PlayerInfo info) {
-        float playerPower = info.ZoneCount * ZoneCountWeight + info.ZoneChainCount * ZoneChainWeight;
-        return playerPower;
+        return info.ZoneCount * ZoneCountWeight + info.ZoneChainCount * ZoneChainWeight;
     }
 
     public static float GetPotentialZoneChainValue(int potentialZoneChainCount) {
@@ -75,15 +74,13 @@ public static class AiHelper {
             return 0.0f;
         }
 
-        float val = Mathf.Clamp01((float)(potentialZoneChainCount + 1) / MaxZoneChainCount) * MaxZoneChainValue;
-
-        return val;
+        return Mathf.Clamp01((potentialZoneChainCount + 1) / MaxZoneChainCount) * MaxZoneChainValue;
     }
 
     public static float GetEnemyLossValue(int pointsValue) {
         float val = 0.0f;
         if (pointsValue > 1) {
-            val = (float)pointsValue / 8.0f;
+            val = pointsValue / 8.0f;
         }
         return val;
     }
@@ -101,14 +98,12 @@ public static class AiHelper {
         return value;
     }
     public static float PlayerPower(PlayerInfo info) {
-        float playerPower = PlayerPower(info.ZoneCount, info.DiceDensity, info.ZoneChainCount);
-        return playerPower;
+        return PlayerPower(info.ZoneCount, info.DiceDensity, info.ZoneChainCount);
     }
 
     public static float PlayerPower(int zoneCount, float diceDensity, int zoneChainCount) {
-        float zoneChainWeight = Mathf.Max(ZoneCountWeight, (float)zoneChainCount / (float)zoneCount);
-        float playerPower = zoneCount * diceDensity * zoneChainWeight;
-        return playerPower;
+        float zoneChainWeight = Mathf.Max(ZoneCountWeight, (float)zoneChainCount / zoneCount);
+        return zoneCount * diceDensity * zoneChainWeight;
     }
 }
 }
