@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Assets.Scripts.Game.BoardSettings;
 
-/// <summary>The rules that the jobs rest on.</summary>
+/// <summary>The rules that the game rests on.</summary>
 public class RuleTests
 {
     private static List<Zone> Zones(int[] owners, params (int, int)[] edges)

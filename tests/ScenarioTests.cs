@@ -8,8 +8,8 @@ using UnityEngine.UI;
 using Xunit;
 using static Assets.Scripts.Game.BoardSettings;
 
-/// <summary>One test a job, through the scenes as the host builds them.</summary>
-public class JobTests
+/// <summary>One test a feature, played through the scenes as the host builds them.</summary>
+public class ScenarioTests
 {
     private static string Snapshot(Gameboard board)
     {
